@@ -120,7 +120,7 @@ namespace BririZa
         }
 
         [HarmonyPatch(typeof(VitalsUI))]
-        public class VitalsUI_path
+        public class VitalsUI_Patch
         {
             [HarmonyPostfix]
             [HarmonyPatch("Awake")]
@@ -130,7 +130,7 @@ namespace BririZa
             }
         }
         [HarmonyPatch(typeof(Server))]
-        public class Server_path
+        public class Server_Patch
         {
             [HarmonyPostfix]
             [HarmonyPatch("FinishEatingCreature")]
@@ -140,7 +140,7 @@ namespace BririZa
             }
         }
         [HarmonyPatch(typeof(PlayerPunching))]
-        public class PlayerPunching_path
+        public class PlayerPunching_Patch
         {
             [HarmonyTranspiler]
             [HarmonyPatch("HitTarget")]
@@ -150,7 +150,7 @@ namespace BririZa
                 // insert must land right after the damage value is loaded for the LocalHit call it
                 // feeds.
                 List<CodeInstruction> codes = instructions.ToList();
-                MethodInfo setDamageInfo = AccessTools.Method(typeof(PlayerPunching_path), nameof(setDamage));
+                MethodInfo setDamageInfo = AccessTools.Method(typeof(PlayerPunching_Patch), nameof(setDamage));
                 for (int i = 0; i < codes.Count; i++)
                 {
                     if (codes[i].opcode == OpCodes.Callvirt
