@@ -34,7 +34,7 @@ namespace BririZa
                 // Cancel first so an older tween can't keep writing over the lagging bar.
                 LeanTween.cancel(energyPercentLerped.gameObject);
 
-                // Compared before line 48 overwrites the fill. A drop eases the lagging bar down
+                // Compared before the last line overwrites the fill. A drop eases the lagging bar down
                 // over 0.5 s; a rise snaps it.
                 if (energyPercent.fillAmount > percent)
                 {
